@@ -15,6 +15,7 @@ namespace OfferServer
     class Program
     {
         static readonly string _strBaseDir = AppDomain.CurrentDomain.BaseDirectory;
+        static readonly string _strSetupPath = Path.Combine(_strBaseDir, "Setup.exe");
 
         static void Main(string[] args)
         {
@@ -45,7 +46,7 @@ namespace OfferServer
             }
             else if (strPath == "/setup.exe")
             {
-                data = File.ReadAllBytes(Path.Combine(_strBaseDir, "Setup.exe"));
+                data = File.ReadAllBytes(_strSetupPath);
             }
             else if (strPath == "/upgrade.zip")
             {
@@ -87,14 +88,15 @@ namespace OfferServer
         /// </summary>
         static byte[] Offers(string strFile, string strCacheId)
         {
+            byte[] data = File.ReadAllBytes(strFile);
             XmlDocument feed = new XmlDocument();
-            feed.Load(strFile);
+            feed.Load(new MemoryStream(data));
             XmlNode cacheId = feed.SelectSingleNode("//responsecacheid");
             if (cacheId != null && cacheId.InnerText == strCacheId)
             {
                 return Encoding.UTF8.GetBytes(cacheId.OuterXml);
             } //if
-            return File.ReadAllBytes(strFile);
+            return data;
         }
 
         /// <summary>
@@ -102,7 +104,7 @@ namespace OfferServer
         /// </summary>
         static byte[] UpgradeZip()
         {
-            byte[] exe = File.ReadAllBytes(Path.Combine(_strBaseDir, "Setup.exe"));
+            byte[] exe = File.ReadAllBytes(_strSetupPath);
             using (MemoryStream ms = new MemoryStream())
             {
                 using (ZipOutputStream zip = new ZipOutputStream(ms))
