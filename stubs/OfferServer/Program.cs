@@ -1,7 +1,7 @@
 // Stand-in for the vendor's offer, banner and upgrade servers, which can't be had. It serves the
-// files of www/ on http://localhost:8080/ (or the prefix given as its first argument), answers the
-// offer feed with only its responsecacheid when the client already holds that cache, serves the
-// stand-in installer stubs/Setup as /setup.exe and packs it as the updater into /upgrade.zip.
+// files of www/ on http://localhost:8080/, answers the offer feed with only its responsecacheid when
+// the client already holds that cache, answers every banner language with www/banner/en.htm, serves
+// the stand-in installer stubs/Setup as /setup.exe and packs it as the updater into /upgrade.zip.
 using System;
 using System.IO;
 using System.Net;
@@ -20,7 +20,7 @@ namespace OfferServer
         static void Main(string[] args)
         {
             HttpListener listener = new HttpListener();
-            listener.Prefixes.Add(args.Length > 0 ? args[0] : "http://localhost:8080/");
+            listener.Prefixes.Add("http://localhost:8080/");
             listener.Start();
             Console.WriteLine("Stand-in offer server listening on " + string.Join(" ", listener.Prefixes));
 
@@ -55,6 +55,11 @@ namespace OfferServer
             else if (File.Exists(strFile))
             {
                 data = File.ReadAllBytes(strFile);
+            }
+            else if (strPath.StartsWith("/banner/") && strPath.EndsWith(".htm"))
+            {
+                // One banner page stands in for every language.
+                data = File.ReadAllBytes(Path.Combine(_strBaseDir, "www", "banner", "en.htm"));
             } //if
 
             HttpListenerResponse response = context.Response;
