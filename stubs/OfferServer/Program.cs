@@ -17,7 +17,7 @@ namespace OfferServer
         static readonly string _strBaseDir = AppDomain.CurrentDomain.BaseDirectory;
         static readonly string _strSetupPath = Path.Combine(_strBaseDir, "Setup.exe");
 
-        static void Main(string[] args)
+        static void Main()
         {
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add("http://localhost:8080/");
