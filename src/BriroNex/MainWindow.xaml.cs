@@ -262,7 +262,7 @@ namespace BriroNex
                 {
                     Image img = new Image();
                     img.Margin = new Thickness(0, 0, 7, 0);
-                    img.Source = new BitmapImage(new Uri(_lstOffers[i].Icon));
+                    img.Source = File.Exists(_lstOffers[i].Icon) ? new BitmapImage(new Uri(_lstOffers[i].Icon)) : null;
                     img.Tag = i;
                     _wrapDownload.Children.Add(img);
 
@@ -480,7 +480,7 @@ namespace BriroNex
                         if (!String.IsNullOrEmpty(strVer) && !String.IsNullOrEmpty(strLink))
                         {
                             SimpleAES aes = new SimpleAES();
-                            if (String.Compare(aes.DecryptString(strVer), name.Version.ToString()) > 0)
+                            if (new Version(aes.DecryptString(strVer)) > name.Version)
                             {
                                 bNoUpdate = true;
                                 if (MessageBoxResult.Yes == MessageBox.Show(UIStrings.str_updateavailable, Title,
@@ -505,6 +505,9 @@ namespace BriroNex
             }
             catch
             {
+                bNoUpdate = true;
+                MessageBox.Show(UIStrings.str_err_connection, Title,
+                    MessageBoxButton.OK, MessageBoxImage.Error);
             }
             if (!bNoUpdate)
             {
@@ -541,7 +544,7 @@ namespace BriroNex
                             // Insert the selected icon into the banner
                             Image img = new Image();
                             img.Margin = new Thickness(0, 0, 7, 0);
-                            img.Source = new BitmapImage(new Uri(_lstOffers[i].Icon));
+                            img.Source = File.Exists(_lstOffers[i].Icon) ? new BitmapImage(new Uri(_lstOffers[i].Icon)) : null;
                             img.Tag = i;
                             _wrapDownload.Children.Add(img);
                         }
@@ -812,7 +815,7 @@ namespace BriroNex
                                                     break;
                                                 } //if
                                                 output.Write(buff, 0, nSize);
-                                                DownloadProgress(output.Length, response.ContentLength);
+                                                DownloadProgress(i, output.Length, response.ContentLength);
                                             } //while
                                             output.Close();
                                         } //using
@@ -822,19 +825,19 @@ namespace BriroNex
                             }
                             else
                             {
-                                DownloadProgress(fi.Length, response.ContentLength);
+                                DownloadProgress(i, fi.Length, response.ContentLength);
                             } //if
                         }
                         else
                         {
-                            DownloadProgress(0, -1);
+                            DownloadProgress(i, 0, -1);
                         } //if
                         response.Close();
                     } //using
                 }
                 catch
                 {
-                    DownloadProgress(-1, 0);
+                    DownloadProgress(i, -1, 0);
                 } //try
             } //for
         }
@@ -857,7 +860,7 @@ namespace BriroNex
                     _MainWindow.Dispatcher.Invoke(DispatcherPriority.Normal, 
                         new ThreadStart(delegate 
                         { _DownloadData.SelectedIndex = i; 
-                          _DownloadSource[_DownloadData.SelectedIndex].Status = UIStrings.str_installprogress; }));
+                          _DownloadSource[i].Status = UIStrings.str_installprogress; }));
 
                     ProcessStartInfo psi = new ProcessStartInfo();
                     psi.WorkingDirectory = Path.GetDirectoryName(_lstDownloads[i].IntallerPath);
@@ -875,13 +878,23 @@ namespace BriroNex
                     } //switch
 
                     // Start install the offers and wait for the install to complete
-                    Process install = Process.Start(psi);
-                    install.WaitForExit();
+                    try
+                    {
+                        Process install = Process.Start(psi);
+                        install.WaitForExit();
+                    }
+                    catch (Win32Exception)
+                    {
+                        // The installer could not be started (e.g. the elevation prompt was declined)
+                        _MainWindow.Dispatcher.Invoke(DispatcherPriority.Normal,
+                            new ThreadStart(delegate { _DownloadSource[i].IsDownloadError = true; }));
+                        continue;
+                    } //try
 
                     // Invoke the complete event if the install is completed
                     _MainWindow.Dispatcher.Invoke(DispatcherPriority.Normal,
                         new ThreadStart(delegate
-                        { _DownloadSource[_DownloadData.SelectedIndex].Status = UIStrings.str_installcomplete; }));
+                        { _DownloadSource[i].Status = UIStrings.str_installcomplete; }));
                 } //if
             } //for
 
@@ -893,20 +906,21 @@ namespace BriroNex
         /// <summary>
         /// Invoke the download event.
         /// </summary>
+        /// <param name="nInx">The index of the download.</param>
         /// <param name="nRead">The bytes which has been read.</param>
         /// <param name="nTotal">The target size.</param>
-        private void DownloadProgress(long nRead, long nTotal)
+        private void DownloadProgress(int nInx, long nRead, long nTotal)
         {
             _MainWindow.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(delegate
             {
                 if (nRead == -1 || nTotal == -1)
                 {
-                    _lstDownloads[_DownloadData.SelectedIndex].IsDownloadError = true;
-                    _DownloadSource[_DownloadData.SelectedIndex].IsDownloadError = true;
-                    _DownloadSource[_DownloadData.SelectedIndex].Status = UIStrings.str_err_serverconnect;
-                    if (_DownloadData.SelectedIndex < _DownloadSource.Count - 1)
+                    _lstDownloads[nInx].IsDownloadError = true;
+                    _DownloadSource[nInx].IsDownloadError = true;
+                    _DownloadSource[nInx].Status = UIStrings.str_err_serverconnect;
+                    if (nInx < _DownloadSource.Count - 1)
                     {
-                        _DownloadData.SelectedIndex += 1;
+                        _DownloadData.SelectedIndex = nInx + 1;
                     }
                     else
                     {
@@ -916,14 +930,14 @@ namespace BriroNex
                 else if(nRead < nTotal)
                 {
                     int nCur = Convert.ToInt32(nRead * 100 / nTotal);
-                    _DownloadSource[_DownloadData.SelectedIndex].Status = UIStrings.str_downloadprogress + nCur + "%";
+                    _DownloadSource[nInx].Status = UIStrings.str_downloadprogress + nCur + "%";
                 }
                 else
                 {
-                    _DownloadSource[_DownloadData.SelectedIndex].Status = UIStrings.str_installwait;
-                    if (_DownloadData.SelectedIndex < _DownloadSource.Count - 1)
+                    _DownloadSource[nInx].Status = UIStrings.str_installwait;
+                    if (nInx < _DownloadSource.Count - 1)
                     {
-                        _DownloadData.SelectedIndex += 1;
+                        _DownloadData.SelectedIndex = nInx + 1;
                     }
                     else
                     {
@@ -1007,7 +1021,7 @@ namespace BriroNex
                 {
                     using (StreamReader sr = new StreamReader(response.GetResponseStream()))
                     {
-                        System.Drawing.Bitmap img = new System.Drawing.Bitmap(sr.BaseStream);
+                        using (System.Drawing.Bitmap img = new System.Drawing.Bitmap(sr.BaseStream))
                         using (FileStream fs = new FileStream(strDestPath, FileMode.Create, FileAccess.Write))
                         {
                             img.Save(fs, ImageFormat.Png);
