@@ -88,46 +88,30 @@ namespace BriroNex.Dialogs
 		/// </summary>
 		private void DownloadThread()
 		{
-			HttpWebRequest request;
-			WebResponse response;
-			string strLocalPath = string.Empty;
-			WebClient client;
-			Stream sourceStream;
-			FileStream targetStream;
-			int value;
-			byte[] buffer;
-			string strExePath;
-			ZipInputStream zipInputStream;
-			ZipEntry zipEntry;
-			string strEntryName;
-			string strEntryPath;
-			string strFilePath;
-
 			try
 			{
-				request = (HttpWebRequest)System.Net.WebRequest.Create(_strURL);
+				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_strURL);
 				request.KeepAlive = false;
 				try
 				{
 					//Check if the HTTP service is available
-					using ( response = request.GetResponse() )
+					using ( WebResponse response = request.GetResponse() )
 					{
 						if ( response.ContentLength > 0 )
 						{
 							//Create a temporary file to store the downloaded package for processing.
-							strLocalPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+							string strLocalPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 							strLocalPath = Path.Combine(strLocalPath, "BriroNex\\upgrade.zip");
 
 							//Using HTTP download service and copy it to a temporary location.
-							client = new WebClient();
-							using ( client )
+							using ( WebClient client = new WebClient() )
 							{
-								using ( sourceStream = client.OpenRead(_strURL) )
+								using ( Stream sourceStream = client.OpenRead(_strURL) )
 								{
-									using ( targetStream = new FileStream(strLocalPath, FileMode.Create, FileAccess.Write) )
+									using ( FileStream targetStream = new FileStream(strLocalPath, FileMode.Create, FileAccess.Write) )
 									{
-										value = 0;
-										buffer = new byte[2048];
+										int value;
+										byte[] buffer = new byte[2048];
 										while ( (value = sourceStream.Read(buffer, 0, buffer.Length)) > 0 )
 										{
 											targetStream.Write(buffer, 0, value);
@@ -139,31 +123,30 @@ namespace BriroNex.Dialogs
 								}
 
 								//Use the SharpZipLib to decompress the HTTP package.
-								strExePath = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
-								zipInputStream = new ZipInputStream(File.OpenRead(strLocalPath));
-								using ( zipInputStream )
+								string strExePath = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
+								using ( ZipInputStream zipInputStream = new ZipInputStream(File.OpenRead(strLocalPath)) )
 								{
-									zipEntry = null;                        
+									ZipEntry zipEntry;
 									while ( (zipEntry = zipInputStream.GetNextEntry()) != null )
 									{
 										//Process only the updater entries inside the downloaded package.
 										if ( zipEntry.Name.Contains("Updater") )
 										{
-											strEntryName = zipEntry.Name.Replace("club_application/", "");
+											string strEntryName = zipEntry.Name.Replace("club_application/", "");
 											if ( !IsInsideFolder(strExePath, Path.Combine(strExePath, strEntryName)) )
 												continue;
 											if ( zipEntry.IsDirectory == true )
 											{
-												strEntryPath = Path.Combine(strExePath, strEntryName);
+												string strEntryPath = Path.Combine(strExePath, strEntryName);
 												Directory.CreateDirectory(strEntryPath);
 											}
 											else
 											{
-												strFilePath = Path.Combine(strExePath, strEntryName);
-												using ( targetStream = new FileStream(strFilePath, FileMode.Create, FileAccess.Write) )
+												string strFilePath = Path.Combine(strExePath, strEntryName);
+												using ( FileStream targetStream = new FileStream(strFilePath, FileMode.Create, FileAccess.Write) )
 												{
-													value = 0;
-													buffer = new byte[2048];
+													int value;
+													byte[] buffer = new byte[2048];
 													while ( (value = zipInputStream.Read(buffer, 0, buffer.Length)) > 0 )
 													{
 														targetStream.Write(buffer, 0, value);
